@@ -56,7 +56,7 @@ namespace UnityEngine {
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map) {
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if ((f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					object value = f.GetValue(from);
 					if (value is Object o && !(o is null) && map.TryGetValue(o, out Object mapped)) value = mapped;
 					else if (value is Object[] array) {
@@ -69,6 +69,18 @@ namespace UnityEngine {
 					f.SetValue(to, value);
 				}
 			}
+		}
+
+		/// <summary>Every component of type T on an active object.</summary>
+		public static T[] FindObjectsOfType<T>() where T : Component {
+			var found = new List<T>();
+			foreach (GameObject go in Engine.objects) {
+				if (!go.activeInHierarchy) continue;
+				foreach (Component c in go.components) {
+					if (c is T match) found.Add(match);
+				}
+			}
+			return found.ToArray();
 		}
 
 		public static void Destroy(Object obj, float t = 0f) {
