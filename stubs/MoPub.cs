@@ -51,9 +51,9 @@ public class MoPubManager : MonoBehaviour {
 
 	internal static void RewardedVideoLoaded(string id) { queue.Add(() => OnRewardedVideoLoadedEvent?.Invoke(id)); }
 
-	internal static void RewardedVideoShown(string id) {
+	internal static void RewardedVideoShown(string id, bool rewarded) {
 		queue.Add(() => OnRewardedVideoShownEvent?.Invoke(id));
-		queue.Add(() => OnRewardedVideoReceivedRewardEvent?.Invoke(id, "reward", 1f));
+		if (rewarded) queue.Add(() => OnRewardedVideoReceivedRewardEvent?.Invoke(id, "reward", 1f));
 		queue.Add(() => OnRewardedVideoClosedEvent?.Invoke(id));
 	}
 }
@@ -65,6 +65,8 @@ public static class MoPubAndroid {
 	public static bool? IsGdprApplicable { get; set; } = true;
 	/// <summary>The consent given through PartnerApi.</summary>
 	public static bool CanCollectPersonalInfo { get; private set; }
+	/// <summary>Whether the player watches a rewarded video to the end and earns its reward; a test may set it.</summary>
+	public static bool watchToEnd = true;
 	/// <summary>The ad unit of the banner on screen, or null.</summary>
 	public static string bannerShown { get; private set; }
 
@@ -73,6 +75,7 @@ public static class MoPubAndroid {
 			loadedInterstitials.Clear();
 			loadedVideos.Clear();
 			IsGdprApplicable = true;
+			watchToEnd = true;
 			CanCollectPersonalInfo = false;
 			bannerShown = null;
 		};
@@ -124,6 +127,6 @@ public static class MoPubAndroid {
 	public static void ShowRewardedVideo(string adUnitId, string customData = null) {
 		if (!loadedVideos.Remove(adUnitId)) return;
 		Console.WriteLine("MoPub: rewarded video " + adUnitId + " shown");
-		MoPubManager.RewardedVideoShown(adUnitId);
+		MoPubManager.RewardedVideoShown(adUnitId, watchToEnd);
 	}
 }
