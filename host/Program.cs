@@ -39,6 +39,11 @@ public static class Program {
 		return p.x >= 0f && p.x <= Screen.width && p.y >= 0f && p.y <= Screen.height && p.z > 0f;
 	}
 
+	// On screen and not covered: a tap on it reaches it.
+	static bool Reachable(Transform t) {
+		return OnScreen(t) && Physics.Raycast(uiCam.ScreenPointToRay(uiCam.WorldToScreenPoint(t.position)), out RaycastHit hit, 100f) && hit.transform == t;
+	}
+
 	static bool InUi(Transform t) {
 		while (t != null && t != Scene.ui) t = t.parent;
 		return t != null;
@@ -57,7 +62,7 @@ public static class Program {
 		return Tap(uiCam.WorldToScreenPoint(button.transform.position));
 	}
 
-	/// <summary>Labels with their text, the buttons on screen, and during a round what lies ahead of the ball.</summary>
+	/// <summary>Labels with their text, the buttons a tap reaches, and during a round what lies ahead of the ball.</summary>
 	static string Show() {
 		var text = new StringBuilder("labels:");
 		foreach (TextMeshPro label in UnityEngine.Object.FindObjectsOfType<TextMeshPro>()) {
@@ -65,7 +70,7 @@ public static class Program {
 		}
 		text.Append("\nbuttons:");
 		foreach (CustomButton button in UnityEngine.Object.FindObjectsOfType<CustomButton>()) {
-			if (button.tag == "Button" && OnScreen(button.transform)) text.Append(" " + button.gameObject.name);
+			if (button.tag == "Button" && Reachable(button.transform)) text.Append(" " + button.gameObject.name);
 		}
 		text.Append("\n");
 		GameController game = GameController.gameCInstance;
