@@ -43,11 +43,7 @@ public class LTDescr {
 			delay -= dt;
 			if (delay > 0f) return false;
 			begun = true;
-			if (kind != Kind.Value) {
-				Vector3 start = current;
-				from = start;
-				if (axis >= 0) to = Pick(start, to, axis);
-			}
+			if (kind != Kind.Value) from = current;
 			dt = -delay;
 		}
 		elapsed += dt;

@@ -154,20 +154,20 @@ public class JobTests : GameTest {
 
 	[Fact]
 	public void ShopShowsRequirementsEquipsUnlockedBallsAndMarksNewOnes() {
-		PlayerPrefs.SetInt("BestScore", 60);
-		PlayerPrefs.SetInt("RoundsPlayed", 25);
+		PlayerPrefs.SetInt("BestScore", 25);
+		PlayerPrefs.SetInt("RoundsPlayed", 60);
 		SaveItems(2, 0, 0, 1);
 		Launch();
 		Assert.True(Menu.shopExclamation.activeSelf);
-		Run("tap Shop", "wait 0.5", "tap Item2", "wait 0.6");
-		Assert.Equal("PLAY 50 ROUNDS", Label("Requirement").text);
+		Run("tap Shop", "wait 0.5", "tap Item1", "wait 0.6");
+		Assert.Equal("SCORE 50", Label("Requirement").text);
 		Assert.Equal("25/50", Label("RequirementProgress").text);
 		Assert.Equal(0.5f, BallShop.ballShopInstance.requirementBar.localScale.x, 3);
 		Run("tap PopupClose", "tap Item3");
 		Assert.Equal("Ball3(Clone)", GameObject.FindGameObjectWithTag("Player").name);
-		Run("tap Item1", "wait 0.1");
-		Assert.Equal("Ball1(Clone)", GameObject.FindGameObjectWithTag("Player").name);
-		Assert.Equal(new[] { 1, 2, 0, 1 }, CryptoPlayerPrefsX.GetIntArray("ItemStatus", 0, 100)[..4]);
+		Run("tap Item2", "wait 0.1");
+		Assert.Equal("Ball2(Clone)", GameObject.FindGameObjectWithTag("Player").name);
+		Assert.Equal(new[] { 1, 0, 2, 1 }, CryptoPlayerPrefsX.GetIntArray("ItemStatus", 0, 100)[..4]);
 		Run("tap ShopBack");
 		Assert.False(Menu.shopExclamation.activeSelf);
 	}
