@@ -163,14 +163,10 @@ namespace UnityEngine {
 
 		// OnTriggerEnter to both objects when two active boxes start to overlap.
 		static void Triggers() {
-			var boxes = new List<BoxCollider>();
-			foreach (GameObject go in objects) {
-				var box = go.GetComponent<BoxCollider>();
-				if (box != null && go.activeInHierarchy) boxes.Add(box);
-			}
+			BoxCollider[] boxes = Object.FindObjectsOfType<BoxCollider>();
 			var now = new HashSet<(BoxCollider, BoxCollider)>();
-			for (int i = 0; i < boxes.Count; i++) {
-				for (int j = i + 1; j < boxes.Count; j++) {
+			for (int i = 0; i < boxes.Length; i++) {
+				for (int j = i + 1; j < boxes.Length; j++) {
 					if (!boxes[i].Overlaps(boxes[j])) continue;
 					now.Add((boxes[i], boxes[j]));
 					if (touching.Contains((boxes[i], boxes[j]))) continue;

@@ -75,9 +75,7 @@ namespace UnityEngine {
 		/// <summary>The nearest active BoxCollider the ray enters within maxDistance.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) {
 			hit = new RaycastHit { distance = float.MaxValue };
-			foreach (GameObject go in Engine.objects) {
-				var box = go.GetComponent<BoxCollider>();
-				if (box == null || !go.activeInHierarchy) continue;
+			foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>()) {
 				float? d = box.Entry(ray);
 				if (d.HasValue && d.Value <= maxDistance && d.Value < hit.distance) hit = new RaycastHit { collider = box, distance = d.Value };
 			}

@@ -137,7 +137,7 @@ namespace UnityEngine {
 
 		public static GameObject FindGameObjectWithTag(string tag) {
 			foreach (GameObject go in Engine.objects) {
-				if (go.tag == tag && go.activeInHierarchy && !go.destroyed) return go;
+				if (go.tag == tag && go.activeInHierarchy) return go;
 			}
 			return null;
 		}
