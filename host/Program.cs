@@ -1,4 +1,4 @@
-// The start: builds the scene, sends OnApplicationFocus(true) as a launch does, then reads typed
+// The start: builds the scene (with the argument ClearPlayerPrefs, after wiping the saved data), sends OnApplicationFocus(true) as a launch does, then reads typed
 // commands until quit or end of input. Taps go through Input and the game's own code.
 using System;
 using System.Collections.Generic;
@@ -10,8 +10,8 @@ using UnityEngine;
 public static class Program {
 	const string usage = "tap, tap NAME, wait SECONDS, show, quit";
 
-	public static void Main() {
-		Scene.Build();
+	public static void Main(string[] args) {
+		Scene.Build(Array.IndexOf(args, "ClearPlayerPrefs") >= 0);
 		Engine.Focus(true);
 		Console.WriteLine("Started. Commands: " + usage);
 		for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";) {

@@ -91,11 +91,13 @@ public static class Scene {
 
 	static Color Shade(float r, float g, float b) { return new Color(r, g, b); }
 
-	/// <summary>Empties the engine, builds the scene and activates it (Awake, OnEnable); Start runs on the first frame.</summary>
-	public static void Build() {
+	/// <summary>Empties the engine, builds the scene and activates it (Awake, OnEnable); Start runs on the first frame.
+	/// With clearPlayerPrefs the first object holds ClearPlayerPrefs, which wipes the saved data before the game loads it.</summary>
+	public static void Build(bool clearPlayerPrefs = false) {
 		Engine.Clear();
 		GameObject scene = Make("Scene", null, active: false);
 		Transform root = scene.transform;
+		if (clearPlayerPrefs) Make("ClearPlayerPrefs", root).AddComponent<ClearPlayerPrefs>();
 
 		GameObject mainCam = Make("Main Camera", root, 0f, 13f, -24.2f);
 		mainCam.tag = "MainCamera";

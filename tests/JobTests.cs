@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using EasyMobile;
 using Facebook.Unity;
 using UnityEngine;
@@ -285,15 +286,17 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void ClearPlayerPrefsWipesSavedDataWhenEnabled() {
-		PlayerPrefs.SetInt("BestScore", 42);
-		var clear = new GameObject("Clear");
-		clear.SetActive(false);
-		clear.AddComponent<ClearPlayerPrefs>();
-		Assert.Equal(42, CryptoPlayerPrefs.GetInt("BestScore", 0));
-		clear.SetActive(true);
-		Assert.Equal(0, CryptoPlayerPrefs.GetInt("BestScore", 0));
+	public void StartWithClearPlayerPrefsWipesSavedDataBeforeTheGameLoadsIt() {
+		PlayerPrefs.SetInt("CurrentLevel", 4);
+		PlayerPrefs.SetInt("BestScore", 120);
+		Scene.Build(clearPlayerPrefs: true);
+		Engine.Focus(true);
+		string shown = Run("wait 1.2", "show");
 		Assert.Equal(1, Printed("PlayerPrefs Deleted!!!!"));
+		Assert.Contains("Best \"BEST: 0\"", shown);
+		Assert.Contains("LevelLabel \"LEVEL 1\"", shown);
+		Assert.Contains("Awesome", shown);
+		Assert.DoesNotContain("=120", File.ReadAllText(PlayerPrefs.filePath));
 	}
 
 	[Fact]
