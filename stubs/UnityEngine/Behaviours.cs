@@ -190,7 +190,6 @@ namespace UnityEngine {
 			go.destroyed = true;
 			go.transform.SetParent(null);
 			objects.Remove(go);
-			coroutines.RemoveAll(co => ReferenceEquals(co.owner.gameObject, go));
 		}
 
 		/// <summary>Empties the scene and resets time, input and every stand-in's static state.</summary>
