@@ -1,5 +1,6 @@
-// The start: builds the scene (with the argument ClearPlayerPrefs, after wiping the saved data), sends OnApplicationFocus(true) as a launch does, then reads typed
-// commands until quit or end of input. Taps go through Input and the game's own code.
+// The start: builds the scene (with the argument ClearPlayerPrefs, after wiping the saved data),
+// sends OnApplicationFocus(true) as a launch does, then reads typed commands until quit or end of
+// input. Taps go through Input and the game's own code.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
