@@ -213,6 +213,9 @@ public class JobTests : GameTest {
 		Assert.True(MoPubAndroid.CanCollectPersonalInfo);
 		Assert.True(MoPubAndroid.HasRewardedVideo("YOUR_REWARDED_VIDEO_AD_UNIT_ID"));
 		Assert.DoesNotContain("request_rewarded", AppsFlyer.events);
+		Launch(consent: false);
+		Run("wait 3");
+		Assert.Empty(AppsFlyer.events);
 	}
 
 	[Fact]
