@@ -8,7 +8,7 @@ using UnityEngine;
 public static class AppsFlyer {
 	/// <summary>The recorded event names, oldest first.</summary>
 	public static readonly List<string> events = new List<string>();
-	const string StoppedKey = "AppsFlyerTrackingStopped";
+	const string stoppedKey = "AppsFlyerTrackingStopped";
 
 	static AppsFlyer() {
 		Engine.cleared += () => events.Clear();
@@ -17,10 +17,10 @@ public static class AppsFlyer {
 	public static void setAppsFlyerKey(string key) { }
 	public static void setAppID(string appId) { }
 	public static void init(string key, string callbackObject) { }
-	public static void stopTracking(bool isTrackingStopped) { PlayerPrefs.SetInt(StoppedKey, isTrackingStopped ? 1 : 0); }
+	public static void stopTracking(bool isTrackingStopped) { PlayerPrefs.SetInt(stoppedKey, isTrackingStopped ? 1 : 0); }
 
 	public static void trackEvent(string eventName, string eventValue) {
-		if (PlayerPrefs.GetInt(StoppedKey) == 1) return;
+		if (PlayerPrefs.GetInt(stoppedKey) == 1) return;
 		events.Add(eventName);
 		Console.WriteLine("AppsFlyer: " + eventName + " " + eventValue);
 	}
