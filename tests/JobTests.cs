@@ -222,11 +222,15 @@ public class JobTests : GameTest {
 	public void InterstitialShowsAfterAGameOverAndRewardedVideoIsFetched() {
 		Launch();
 		Assert.True(MoPubAndroid.HasRewardedVideo("YOUR_REWARDED_VIDEO_AD_UNIT_ID"));
+		// A controller made anew, as a scene reload makes it, takes the SDK's callbacks alone.
+		GameObject ads = AdController.adControllerInstance.gameObject;
+		UnityEngine.Object.Instantiate(ads, ads.transform.position, Quaternion.identity);
+		UnityEngine.Object.Destroy(ads);
 		Run("wait 30", "tap Play");
 		Crash();
 		Run("wait 4", "tap NewGame", "wait 0.1");
 		Assert.Equal(1, Printed("interstitial YOUR_INTERSTITIAL_AD_UNIT_ID shown"));
-		Assert.Contains("show_interstitial", AppsFlyer.events);
+		Assert.Single(AppsFlyer.events.FindAll(e => e == "show_interstitial"));
 	}
 
 	[Fact]

@@ -187,6 +187,9 @@ namespace UnityEngine {
 		static void Remove(GameObject go) {
 			if (go.destroyed) return;
 			foreach (Transform child in go.transform.children.ToArray()) Remove(child.gameObject);
+			foreach (Component c in go.components) {
+				if (c is MonoBehaviour b && b.awoken) b.Send("OnDestroy");
+			}
 			go.destroyed = true;
 			go.transform.SetParent(null);
 			objects.Remove(go);
