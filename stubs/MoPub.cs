@@ -3,7 +3,6 @@
 // prints a line. Only the members AdController and MenuController call; not MoPub's code.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public class MoPubBase {
@@ -25,12 +24,7 @@ public class MoPubManager : MonoBehaviour {
 	static readonly List<Action> queue = new List<Action>();
 
 	static MoPubManager() {
-		Engine.cleared += () => {
-			queue.Clear();
-			foreach (FieldInfo f in typeof(MoPubManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) {
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-			}
-		};
+		Engine.cleared += () => queue.Clear();
 	}
 
 	void Update() {
