@@ -13,7 +13,7 @@ public class AdController : MonoBehaviour {
 	private bool canShowAds = true;
 	private bool doRevive = false;
 
-	private float startRountTime;
+	private float startRoundTime;
 	private float gamePlayTime;
 	private float timeSinceLastInterstitial = 0f;
 
@@ -68,8 +68,7 @@ public class AdController : MonoBehaviour {
 		MoPubManager.OnRewardedVideoReceivedRewardEvent += OnRewardedVideoReceivedRewardEvent;
 		MoPubManager.OnRewardedVideoClosedEvent += OnRewardedVideoClosedEvent;
 
-		string adUnitId = _bannerAdUnits[0];
-		MoPubAndroid.InitializeSdk(adUnitId);
+		MoPubAndroid.InitializeSdk(_bannerAdUnits[0]);
 
 		// The pro flag is read only once here. ProVersionEnabled handles switching to pro while
 		// the game is running.
@@ -190,9 +189,7 @@ public class AdController : MonoBehaviour {
 	/// A false result also starts a fetch, so a later check can return true.
 	/// </summary>
 	public bool CheckIncentivizedAvailable() {
-		bool available = MoPubAndroid.HasRewardedVideo(_rewardedVideoAdUnits[0]);
-
-		if (available) {
+		if (MoPubAndroid.HasRewardedVideo(_rewardedVideoAdUnits[0])) {
 			return true;
 		} else {
 			FetchRewarded();
@@ -386,22 +383,20 @@ public class AdController : MonoBehaviour {
 		// of 0 gives infinity, which selects the tablet unit.
 		float screenWidth = Screen.width / Screen.dpi;
 		float screenHeight = Screen.height / Screen.dpi;
-		float diagonalInches = Mathf.Sqrt(Mathf.Pow(screenWidth, 2) + Mathf.Pow(screenHeight, 2));
-
-		return diagonalInches;
+		return Mathf.Sqrt(Mathf.Pow(screenWidth, 2) + Mathf.Pow(screenHeight, 2));
 	}
 
 	public void SetStartRoundTime() {
-		startRountTime = Time.realtimeSinceStartup;
+		startRoundTime = Time.realtimeSinceStartup;
 	}
 
 	public void StopCountingRoundTime() {
 		// Adds the time since the last SetStartRoundTime. Each call must follow a new start, or
 		// the same span is counted twice.
-		timeCounter = timeCounter + (Time.realtimeSinceStartup - startRountTime);
+		timeCounter += Time.realtimeSinceStartup - startRoundTime;
 	}
 
 	public void IncreaseGameOverCount() {
-		gameOverCount = gameOverCount + 1;
+		gameOverCount++;
 	}
 }
