@@ -75,87 +75,87 @@ public class BallShop : MonoBehaviour {
 				//EYE - Score 50
 				if(GameController.gameCInstance.bestScore >= 50) {
 					percentageContainers[itemNo].gameObject.SetActive(false);
-					SetitemUnlocked(1);
+					SetItemUnlocked(1);
 					return string.Empty;
 				} else {
-					percentageArray[itemNo].localScale = new Vector3(((float)GameController.gameCInstance.bestScore / 50f), percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
+					percentageArray[itemNo].localScale = new Vector3(GameController.gameCInstance.bestScore / 50f, percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
 					return GameController.gameCInstance.bestScore.ToString() + "/50";
 				}
 			case 2:
 				//SMILE - Rounds 50
 				if(GameController.gameCInstance.roundsPlayed >= 50) {
 					percentageContainers[itemNo].gameObject.SetActive(false);
-					SetitemUnlocked(2);
+					SetItemUnlocked(2);
 					return string.Empty;
 				} else {
-					percentageArray[itemNo].localScale = new Vector3(((float)GameController.gameCInstance.roundsPlayed / 50f), percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
+					percentageArray[itemNo].localScale = new Vector3(GameController.gameCInstance.roundsPlayed / 50f, percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
 					return GameController.gameCInstance.roundsPlayed.ToString() + "/50";
 				}
 			case 3:
 				//COLORFUL - Level 3
 				if(GameController.gameCInstance.GetMaxLevelReached() >= 3) {
 					percentageContainers[itemNo].gameObject.SetActive(false);
-					SetitemUnlocked(3);
+					SetItemUnlocked(3);
 					return string.Empty;
 				} else {
-					percentageArray[itemNo].localScale = new Vector3(((float)GameController.gameCInstance.GetMaxLevelReached() / 3f), percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
+					percentageArray[itemNo].localScale = new Vector3(GameController.gameCInstance.GetMaxLevelReached() / 3f, percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
 					return GameController.gameCInstance.GetMaxLevelReached().ToString() + "/3";
 				}
 			case 4:
 				//Cutie - Score 1000
 				if(GameController.gameCInstance.bestScore >= 1000) {
 					percentageContainers[itemNo].gameObject.SetActive(false);
-					SetitemUnlocked(4);
+					SetItemUnlocked(4);
 					return string.Empty;
 				} else {
-					percentageArray[itemNo].localScale = new Vector3(((float)GameController.gameCInstance.bestScore / 1000f), percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
+					percentageArray[itemNo].localScale = new Vector3(GameController.gameCInstance.bestScore / 1000f, percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
 					return GameController.gameCInstance.bestScore.ToString() + "/1000";
 				}
 			case 5:
 				//Bombz - Rounds 200
 				if(GameController.gameCInstance.roundsPlayed >= 200) {
 					percentageContainers[itemNo].gameObject.SetActive(false);
-					SetitemUnlocked(5);
+					SetItemUnlocked(5);
 					return string.Empty;
 				} else {
-					percentageArray[itemNo].localScale = new Vector3(((float)GameController.gameCInstance.roundsPlayed / 200f), percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
+					percentageArray[itemNo].localScale = new Vector3(GameController.gameCInstance.roundsPlayed / 200f, percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
 					return GameController.gameCInstance.roundsPlayed.ToString() + "/200";
 				}
 			case 6:
 				//Gachaman - Level 20
 				if(GameController.gameCInstance.GetMaxLevelReached() >= 20) {
 					percentageContainers[itemNo].gameObject.SetActive(false);
-					SetitemUnlocked(6);
+					SetItemUnlocked(6);
 					return string.Empty;
 				} else {
-					percentageArray[itemNo].localScale = new Vector3(((float)GameController.gameCInstance.GetMaxLevelReached() / 20f), percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
+					percentageArray[itemNo].localScale = new Vector3(GameController.gameCInstance.GetMaxLevelReached() / 20f, percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
 					return GameController.gameCInstance.GetMaxLevelReached().ToString() + "/20";
 				}
 			case 7:
 				//Superball - Score 7500
 				if(GameController.gameCInstance.bestScore >= 7500) {
 					percentageContainers[itemNo].gameObject.SetActive(false);
-					SetitemUnlocked(7);
+					SetItemUnlocked(7);
 					return string.Empty;
 				} else {
-					percentageArray[itemNo].localScale = new Vector3(((float)GameController.gameCInstance.bestScore / 7500f), percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
+					percentageArray[itemNo].localScale = new Vector3(GameController.gameCInstance.bestScore / 7500f, percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
 					return GameController.gameCInstance.bestScore.ToString() + "/7500";
 				}
 			case 8:
 				//Level 50
 				if(GameController.gameCInstance.GetMaxLevelReached() >= 50) {
 					percentageContainers[itemNo].gameObject.SetActive(false);
-					SetitemUnlocked(8);
+					SetItemUnlocked(8);
 					return string.Empty;
 				} else {
-					percentageArray[itemNo].localScale = new Vector3(((float)GameController.gameCInstance.GetMaxLevelReached() / 50f), percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
+					percentageArray[itemNo].localScale = new Vector3(GameController.gameCInstance.GetMaxLevelReached() / 50f, percentageArray[itemNo].localScale.y, percentageArray[itemNo].localScale.z);
 					return GameController.gameCInstance.GetMaxLevelReached().ToString() + "/50";
 				}
 		}
 		return string.Empty;
 	}
 
-	void SetitemUnlocked(int itemNo) {
+	void SetItemUnlocked(int itemNo) {
 		// Status 3 marks the item as new until it is equipped; NewItemAvailable looks for it.
 		itemStatus[itemNo] = 3;
 		CryptoPlayerPrefsX.SetIntArray("ItemStatus", itemStatus);
