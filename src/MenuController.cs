@@ -176,7 +176,7 @@ public class MenuController : MonoBehaviour {
             }
 
             LeanTween.cancel(scoreLabel.gameObject);
-			LeanTween.scale(scoreLabel.gameObject, new Vector3(1f, 1f, 1f), 0.2f);
+			LeanTween.scale(scoreLabel.gameObject, Vector3.one, 0.2f);
 			LeanTween.moveLocalY(scoreLabel.gameObject, 5.7f, 0.2f);
 
 			bestScoreLabel.transform.localScale = Vector3.zero;
@@ -346,9 +346,7 @@ public class MenuController : MonoBehaviour {
         // frame.
         yield return new WaitForEndOfFrame();
 
-        Texture2D tmpTexture = Sharing.CaptureScreenshot();
-
-        Sharing.ShareTexture2D(tmpTexture, "screenShot", "Nice! I scored " + GameController.gameCInstance.bestScore.ToString() + " in #SpeedyBall ! " + iTunesLink, string.Empty);
+        Sharing.ShareTexture2D(Sharing.CaptureScreenshot(), "screenShot", "Nice! I scored " + GameController.gameCInstance.bestScore.ToString() + " in #SpeedyBall ! " + iTunesLink, string.Empty);
     }
 
     IEnumerator WaitAndScheduleNotification() {
